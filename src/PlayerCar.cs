@@ -237,7 +237,7 @@ public class PlayerCar : BaseCar
 		
 		doAIGenerator = false;
 		
-		recordRun = false;
+		recordRun = GameVars.recordRun;
 		
 		carTurbo.InitForLevel( this, carAttachments );
 		
@@ -286,6 +286,10 @@ public class PlayerCar : BaseCar
 		state = State.WaitingToStart;
 		
 		stateTimer = 0.0f;
+		
+		StartRunAsset();
+		
+		if( GameVars.doAIGenerator ) { InitAIGenerator(); }
 		
 		if( !GameVars.isTitleScreen ) {
 		
@@ -430,6 +434,9 @@ public class PlayerCar : BaseCar
 		
 		hasSavedAsset = true;
 		
+#if UNITY_EDITOR
+		UnityEditor.AssetDatabase.CreateAsset( runAsset, assetPath + runAsset.GetFileName() );
+#endif
 	}
 	//--------
 	void UpdateRunAsset()

@@ -82,7 +82,13 @@ public class RunAsset : ScriptableObject
 
 	public RunAsset SaveCrunchedVersion(int sampleRate)
 	{
-		RunAsset newRunAsset = ScriptableObject.CreateInstance<RunAsset>();
+		RunAsset newRunAsset = Clone();
+		newRunAsset.CreateCrunchedVersion(sampleRate);
+		newRunAsset.items = new List<RunItem>();
+		newRunAsset.isCrunched = true;
+#if UNITY_EDITOR
+		UnityEditor.AssetDatabase.CreateAsset(newRunAsset, "Assets/Runs/Crunched/" + newRunAsset.fileName);
+#endif
 		
 		return newRunAsset;
 	}
@@ -114,6 +120,9 @@ public class RunAsset : ScriptableObject
 	
 	private void DoSetDirty()
 	{
+#if UNITY_EDITOR
+		UnityEditor.EditorUtility.SetDirty(this);
+#endif
 	}
 
 	public float GetTotalTime()

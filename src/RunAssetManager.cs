@@ -174,10 +174,25 @@ public class RunAssetManager : ScriptableObject, IDataChanged
 
 	public void ScanFolders()
 	{	
+#if UNITY_EDITOR
+		foreach(string guid in UnityEditor.AssetDatabase.FindAssets("t:RunAsset", foldersToScan.ToArray()))
+		{
+			RunAsset r = UnityEditor.AssetDatabase.LoadAssetAtPath<RunAsset>(UnityEditor.AssetDatabase.GUIDToAssetPath(guid));
+			if(!runAssets.Contains(r))
+			{
+				runAssets.Add(r);
+			}
+		}
+#endif
 	}
 	
 	private void CreateCrunched()
 	{
+		crunchedRunAssets = new List<RunAsset>();
+		foreach(RunAsset r in runAssets)
+		{
+			crunchedRunAssets.Add(r.SaveCrunchedVersion(crunchSampleRate));
+		}
 	}
 	
 	public static RunAssetManager GetAsset()
@@ -189,6 +204,9 @@ public class RunAssetManager : ScriptableObject, IDataChanged
 	
 	private void DoSetDirty()
 	{
+#if UNITY_EDITOR
+		UnityEditor.EditorUtility.SetDirty(this);
+#endif
 	}
 
 	public List<RunAsset> GetRunsByLevel(string levelName)
@@ -300,7 +318,16 @@ public class RunAssetManager : ScriptableObject, IDataChanged
 	
 	private void DoSetLevelDifficulty()
 	{
-		
+		foreach(LevelListAssetItem item in LevelListAsset.GetAsset().GetLevels())
+		{
+			LevelDifficultyLevel l = GetlevelDifficultyLevelByLevelName(item.levelName);
+			if(l != null)
+			{
+				item.levelDifficulty = l.levelDifficulty;
+				item.minLevelTime = l.minLevelTime;
+				item.maxLevelTime = l.maxLevelTime;
+			}
+		}
 	}
 	
 	public void DataChanged()

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class CarAttachments : MonoBehaviour
+{
+	public SpriteRenderer bodyRenderer;
+	
+	public GameObject recordingIcon;
+	
+	public Transform exhaustPos;
+	
+}

@@ -1,0 +1,7 @@
+public class UI_SequencerMode
+{
+	public enum Mode
+	{
+		Default
+	}
+}
