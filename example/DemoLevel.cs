@@ -196,7 +196,7 @@ public static class DemoLevel
 		Child( level, "Checkpoint0", 0f, 1f ).AddComponent<Checkpoint>();
 		Child( level, "Checkpoint1", 70f, 1f ).AddComponent<Checkpoint>();
 		Child( level, "JumpCommand", 47f, 0f ).AddComponent<AI_CommandBase>().type = AI_CommandBase.Type.Jump;
-		Child( level, "EndLine", 120f, 0f ).AddComponent<EndLine>();
+		Child( level, "EndLine", levelName == levelNames[ 0 ] ? 120f : 150f, 0f ).AddComponent<EndLine>();
 		Child( level, "Camera", 0f, 5f ).AddComponent<Camera>().transform.localPosition = new Vector3( 0f, 5f, -10f );
 
 		GameObject rain = Child( level, "Rain" );

@@ -289,7 +289,9 @@ public class PlayerCar : BaseCar
 		
 		StartRunAsset();
 		
-		if( GameVars.doAIGenerator ) { InitAIGenerator(); }
+		if( GameVars.doAIGenerator ) {
+			InitAIGenerator();
+		}
 		
 		if( !GameVars.isTitleScreen ) {
 		

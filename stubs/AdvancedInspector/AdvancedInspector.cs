@@ -88,9 +88,19 @@ namespace AdvancedInspector
 			target.GetType().GetMethod( method, All ).Invoke( target, null );
 		}
 
+		// The value an [Inspect] field shows.
+		public static object Shown( object target, string field )
+		{
+			return target.GetType().GetField( field, All ).GetValue( target );
+		}
+
 		public static string HelpText( object target, string method )
 		{
 			HelpAttribute help = target.GetType().GetMethod( method, All ).GetCustomAttribute<HelpAttribute>();
+			if( help == null )
+			{
+				return "";
+			}
 			return help.method == null ? help.text : ( (HelpItem)target.GetType().GetMethod( help.method, All ).Invoke( target, null ) ).message;
 		}
 	}
