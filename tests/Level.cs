@@ -15,6 +15,12 @@ public abstract class Level
 		GameVars.usingTiltControls = false;
 		GameVars.playerCarIndex = 0;
 		DemoLevel.RegisterAssets();
+		Reload();
+	}
+
+	protected static void Reload()
+	{
+		EngineHost.UnloadScene();
 		DemoLevel.Build( DemoLevel.levelNames[ 0 ] );
 		EngineHost.Step();
 	}
@@ -27,6 +33,27 @@ public abstract class Level
 		{
 			EngineHost.Step();
 		}
+	}
+
+	protected static void StepUntil( System.Func<bool> done, int most = 1500 )
+	{
+		for( int i = 0; !done(); i++ )
+		{
+			Assert.True( i < most, "not reached within " + most + " steps" );
+			EngineHost.Step();
+		}
+	}
+
+	protected static void ToInPlay()
+	{
+		StepUntil( () => Car.state == BaseCar.State.InPlay );
+	}
+
+	protected static void Press( KeyCode key )
+	{
+		Input.SetKey( key, true );
+		EngineHost.Step();
+		Input.SetKey( key, false );
 	}
 
 	protected static T Get<T>( object target, string field )

@@ -1,0 +1,46 @@
+using UnityEngine;
+using Xunit;
+
+public class AITests : Level
+{
+	[Fact]
+	public void AnAICarReplaysItsRunAndCrossingTheLineRanksBeforePosition()
+	{
+		RunTests.MakeRun( "Hills", "Truck", 2f, 30 );
+		AdvancedInspector.InspectorButtons.Press( RunAssetManager.GetAsset(), "ScanFolderList" );
+		Reload();
+		AICar ai = GenericCollection<AICar>.GetSingleItem();
+		Assert.Equal( "Truck", ai.name );
+		Assert.Null( ai.GetComponent<PlayerCar>() );
+		Input.SetKey( KeyCode.UpArrow, true );
+		ToInPlay();
+		Steps( 99 );
+		Assert.Equal( BaseCar.State.InPlay, ai.state );
+		Steps( 2 );
+		Assert.Equal( BaseCar.State.CrossedLine, ai.state );
+		Assert.Equal( 10f * Get<float>( ai, "runTime" ), ai.transform.position.x, 2 );
+		PositionMarker marker = ai.GetComponentInChildren<PositionMarker>();
+		Assert.Equal( ai.transform.position + new Vector3( 0f, 3f, 0f ), marker.transform.position );
+		StepUntil( () => Car.transform.position.x > ai.transform.position.x + 5f );
+		Assert.Equal( 0, Get<int>( marker, "currentPlace" ) );
+		Assert.Equal( 1, Car.currentPlace );
+		StepUntil( () => ai.state == BaseCar.State.Finished );
+		Assert.Equal( 145f, ai.transform.position.x, 2 );
+	}
+
+	[Fact]
+	public void CarsThatHaveNotCrossedRankByDistance()
+	{
+		RunTests.MakeRun( "Hills", "Truck", 99f, 30 );
+		AdvancedInspector.InspectorButtons.Press( RunAssetManager.GetAsset(), "ScanFolderList" );
+		Reload();
+		AICar ai = GenericCollection<AICar>.GetSingleItem();
+		ToInPlay();
+		Steps( 20 );
+		Assert.Equal( 1, Car.currentPlace );
+		Car.transform.position = ai.transform.position + new Vector3( 3f, 0f, 0f );
+		EngineHost.Step();
+		Assert.Equal( 0, Car.currentPlace );
+		Assert.Equal( 1, Get<int>( ai.GetComponentInChildren<PositionMarker>(), "currentPlace" ) );
+	}
+}
