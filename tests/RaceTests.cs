@@ -31,6 +31,7 @@ public class RaceTests : Level
 		ToInPlay();
 		Steps( 100 );
 		Assert.InRange( Car.GetSpeed(), 7.5f, 8.3f );
+		Assert.InRange( Car.soundHolder.engine.GetComponent<AudioSource>().pitch, 1.2f, 1.3f );
 		for( int i = 0; i < 60; i++ )
 		{
 			Car.stuntController.turboMultiplier = 5f;
@@ -44,6 +45,19 @@ public class RaceTests : Level
 		Assert.True( Car.GetSpeed() < speed - 1f );
 		Assert.True( Car.GetComponent<CarBrakelightController>().isVisible );
 		Assert.True( Car.soundHolder.brake.externalVolume > 0f );
+	}
+
+	[Fact]
+	public void CollectBoostPushesAlongTheMotionOrTheGivenAngle()
+	{
+		ToInPlay();
+		Car.CollectBoost( 10f );
+		Assert.Equal( 0f, Car.GetSpeed(), 3 );
+		Car.rigidBody.velocity = new Vector2( 2f, 0f );
+		Car.CollectBoost( 7f );
+		Assert.Equal( 2f + 7f / Car.rigidBody.mass, Car.rigidBody.velocity.x, 3 );
+		Car.CollectBoost( Quaternion.Euler( 0f, 0f, 90f ), 7f );
+		Assert.Equal( 7f / Car.rigidBody.mass, Car.rigidBody.velocity.y, 3 );
 	}
 
 	[Fact]

@@ -92,6 +92,8 @@ public class RunTests : Level
 		Assert.Equal( 70f + 2f * 70f / 60f + 2f, levels[ 0 ].maxLevelTime, 3 );
 		Assert.Equal( 85f, levels[ 1 ].minLevelTime, 3 );
 		Assert.Equal( 1f, levels[ 1 ].levelDifficulty, 3 );
+		InspectorButtons.Press( manager, "ClearAssetList" );
+		Assert.Empty( manager.GetRunsByLevel( "Hills" ) );
 	}
 
 	[Fact]
@@ -101,6 +103,7 @@ public class RunTests : Level
 		RunAssetManager manager = RunAssetManager.GetAsset();
 		InspectorButtons.Press( manager, "ScanFolderList" );
 		InspectorButtons.Press( manager, "CreateCrunchedVersions" );
+		Assert.True( EditorUtility.IsDirty( manager ) );
 		Assert.Empty( manager.GetRunsByLevel( "Hills" ) );
 		manager.useCrunchedRuns = true;
 		RunAsset crunched = manager.GetRunsByLevel( "Hills" ).Single();

@@ -15,8 +15,6 @@ namespace UnityEditor
 			assets[ path ] = asset;
 		}
 
-		public static bool DeleteAsset( string path ) { return assets.Remove( path ); }
-
 		// The path stands for the GUID.
 		public static string[] FindAssets( string filter, string[] searchInFolders )
 		{

@@ -71,7 +71,6 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1f;
 		public float pitch = 1f;
-		public bool loop;
 		public bool isPlaying;
 
 		public void Play() { isPlaying = true; }

@@ -48,7 +48,6 @@ namespace UnityEngine
 		public float magnitude { get { return (float)Math.Sqrt( x * x + y * y + z * z ); } }
 
 		public static Vector3 Lerp( Vector3 a, Vector3 b, float t ) { t = Mathf.Clamp01( t ); return a + ( b - a ) * t; }
-		public static float Distance( Vector3 a, Vector3 b ) { return ( a - b ).magnitude; }
 		public static Vector3 operator +( Vector3 a, Vector3 b ) { return new Vector3( a.x + b.x, a.y + b.y, a.z + b.z ); }
 		public static Vector3 operator -( Vector3 a, Vector3 b ) { return new Vector3( a.x - b.x, a.y - b.y, a.z - b.z ); }
 		public static Vector3 operator -( Vector3 a ) { return new Vector3( -a.x, -a.y, -a.z ); }
@@ -76,8 +75,6 @@ namespace UnityEngine
 			float half = z * Mathf.Deg2Rad * 0.5f;
 			return new Quaternion( 0f, 0f, Mathf.Sin( half ), Mathf.Cos( half ) );
 		}
-
-		public static Quaternion Euler( Vector3 e ) { return Euler( e.x, e.y, e.z ); }
 
 		public Vector3 eulerAngles
 		{
@@ -165,12 +162,9 @@ namespace UnityEngine
 		public static float Min( float a, float b ) { return Math.Min( a, b ); }
 		public static float Max( float a, float b ) { return Math.Max( a, b ); }
 		public static float Clamp( float v, float min, float max ) { return v < min ? min : v > max ? max : v; }
-		public static int Clamp( int v, int min, int max ) { return v < min ? min : v > max ? max : v; }
 		public static float Clamp01( float v ) { return Clamp( v, 0f, 1f ); }
 		public static float Lerp( float a, float b, float t ) { return a + ( b - a ) * Clamp01( t ); }
 		public static int CeilToInt( float f ) { return (int)Math.Ceiling( f ); }
-		public static int FloorToInt( float f ) { return (int)Math.Floor( f ); }
-		public static int RoundToInt( float f ) { return (int)Math.Round( f ); }
 
 		public static float DeltaAngle( float current, float target )
 		{

@@ -8,10 +8,7 @@ namespace UnityEngine.UI
 		public string text = "";
 	}
 
-	public class Image : Behaviour
-	{
-		public Sprite sprite;
-	}
+	public class Image : Behaviour { }
 
 	public class Button : Behaviour
 	{
