@@ -3,13 +3,19 @@ using Xunit;
 
 public class AITests : Level
 {
+	// Reloads the level with one run of the Truck in the database, crossing the line at crossTime.
+	static AICar RaceAgainstRun( float crossTime )
+	{
+		RunTests.MakeRun( "Hills", "Truck", crossTime, 30 );
+		AdvancedInspector.InspectorButtons.Press( RunAssetManager.GetAsset(), "ScanFolderList" );
+		Reload();
+		return GenericCollection<AICar>.GetSingleItem();
+	}
+
 	[Fact]
 	public void AnAICarReplaysItsRunAndCrossingTheLineRanksBeforePosition()
 	{
-		RunTests.MakeRun( "Hills", "Truck", 2f, 30 );
-		AdvancedInspector.InspectorButtons.Press( RunAssetManager.GetAsset(), "ScanFolderList" );
-		Reload();
-		AICar ai = GenericCollection<AICar>.GetSingleItem();
+		AICar ai = RaceAgainstRun( 2f );
 		Assert.Equal( "Truck", ai.name );
 		Assert.Null( ai.GetComponent<PlayerCar>() );
 		Input.SetKey( KeyCode.UpArrow, true );
@@ -31,10 +37,7 @@ public class AITests : Level
 	[Fact]
 	public void CarsThatHaveNotCrossedRankByDistance()
 	{
-		RunTests.MakeRun( "Hills", "Truck", 99f, 30 );
-		AdvancedInspector.InspectorButtons.Press( RunAssetManager.GetAsset(), "ScanFolderList" );
-		Reload();
-		AICar ai = GenericCollection<AICar>.GetSingleItem();
+		AICar ai = RaceAgainstRun( 99f );
 		ToInPlay();
 		Steps( 20 );
 		Assert.Equal( 1, Car.currentPlace );

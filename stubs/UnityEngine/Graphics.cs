@@ -33,15 +33,7 @@ namespace UnityEngine
 			}
 		}
 
-		public struct MainModule
-		{
-			internal ParticleSystem system;
-
-			public int maxParticles { get { return system.maxParticles; } set { system.maxParticles = value; } }
-		}
-
 		public EmissionModule emission { get { return new EmissionModule { system = this }; } }
-		public MainModule main { get { return new MainModule { system = this }; } }
 
 		public void Play() { isPlaying = true; }
 
