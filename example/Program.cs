@@ -105,6 +105,12 @@ public static class Program
 		car = Race( DemoLevel.levelNames[ 0 ], 0, true );
 		List<BaseCar> order = GenericCollection<BaseCar>.GetList().OrderBy( c => Place( c ) ).ToList();
 		Console.WriteLine( "finishing order: " + string.Join( ", ", order.Select( c => c.isPlayer ? "player" : "AI " + c.name ) ) );
+		foreach( AICar ai in GenericCollection<AICar>.GetList() )
+		{
+			Vector3[] shadow = ai.GetComponentInChildren<LineRenderer>().positions;
+			Console.WriteLine( "AI " + ai.name + " at " + ai.transform.position + ", shadow from " + shadow[ 0 ] + " to " + shadow[ 4 ] );
+		}
+		Console.WriteLine( "effects: " + string.Join( ", ", UnityEngine.Object.FindObjectsOfType<ParticleSystem>().GroupBy( p => p.transform.parent.name ).Select( g => g.Key + " " + g.Count() ) ) );
 		return car == null ? 1 : 0;
 	}
 }

@@ -10,6 +10,8 @@ public class AICar : BaseCar
 	
 	private CarBrakelightController brakeLightController;
 	
+	private CarShadow shadow;
+	
 	private RunAsset run;
 	
 	float runTime = 0.0f;
@@ -47,6 +49,12 @@ public class AICar : BaseCar
 		brakeLightController = GetComponent<CarBrakelightController>();
 		
 		brakeLightController.InitFromCar();
+		
+		GetComponent<CarAttachments>().recordingIcon.SetActive( false );
+		
+		shadow = GetComponentInChildren<CarShadow>();
+		
+		shadow.InitFromCar();
 		
 		state = State.WaitingToStart;
 		
@@ -104,6 +112,8 @@ public class AICar : BaseCar
 		wheelBack.UpdateFromCar();
 		wheelFront.UpdateFromCar();
 		
+		shadow.UpdateFromRunItem( item );
+		
 		RunEvent evt;
 		
 		while( (evt = run.GetEventAt( runTime )) != null ) {
@@ -120,6 +130,21 @@ public class AICar : BaseCar
 			else if( evt.eventType == RunEvent.EventType.BrakeLight ) {
 				
 				brakeLightController.SetVisible( evt.intVar == 1 );
+				
+			}
+			else if( evt.eventType == RunEvent.EventType.Land ) {
+				
+				wheelBack.GenerateLandedParticle( evt.pos, evt.floatVar );
+				
+			}
+			else if( evt.eventType == RunEvent.EventType.Scrape ) {
+				
+				Instantiate( TNRandom.RandTInList<GameObject>( GlobalDataAsset.GetAsset().prefabHolder.sparksPrefabs ), evt.pos, Quaternion.identity );
+				
+			}
+			else if( evt.eventType == RunEvent.EventType.ResetToCheckpoint ) {
+				
+				Instantiate( GlobalDataAsset.GetAsset().prefabHolder.carResetPrefab, transform.position, Quaternion.identity );
 				
 			}
 			

@@ -49,5 +49,20 @@ public class CarShadow : MonoBehaviour
 		
 	}
 	//--------
+	public void UpdateFromRunItem( RunItem item )
+	{
+		
+		positions[ 0 ] = item.shadowPos0;
+		positions[ 1 ] = item.shadowPos1;
+		positions[ 2 ] = item.shadowPos2;
+		positions[ 3 ] = item.shadowPos3;
+		positions[ 4 ] = item.shadowPos4;
+		
+		lineRenderer.positionCount = positions.Length;
+		
+		lineRenderer.SetPositions( positions );
+		
+	}
+	//--------
 	
 }

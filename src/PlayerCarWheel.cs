@@ -233,7 +233,7 @@ public class PlayerCarWheel : MonoBehaviour
 		}
 	}
 
-	private void GenerateLandedParticle(Vector2 pos, float speedScale)
+	public void GenerateLandedParticle(Vector2 pos, float speedScale)
 	{
 		// The prefab depends on the zone, so currentZoneIndex must be a valid index into
 		// wheelLandedPrefabs.

@@ -4,9 +4,10 @@ using Xunit;
 public class AITests : Level
 {
 	// Reloads the level with one run of the Truck in the database, crossing the line at crossTime.
-	static AICar RaceAgainstRun( float crossTime )
+	static AICar RaceAgainstRun( float crossTime, System.Action<RunAsset> edit = null )
 	{
-		RunTests.MakeRun( "Hills", "Truck", crossTime, 30 );
+		RunAsset run = RunTests.MakeRun( "Hills", "Truck", crossTime, 30 );
+		edit?.Invoke( run );
 		AdvancedInspector.InspectorButtons.Press( RunAssetManager.GetAsset(), "ScanFolderList" );
 		Reload();
 		return GenericCollection<AICar>.GetSingleItem();
@@ -45,5 +46,24 @@ public class AITests : Level
 		EngineHost.Step();
 		Assert.Equal( 0, Car.currentPlace );
 		Assert.Equal( 1, Get<int>( ai.GetComponentInChildren<PositionMarker>(), "currentPlace" ) );
+	}
+
+	[Fact]
+	public void AnAICarShowsItsRunsShadowDustAndSparksWhereTheRunRecordedThem()
+	{
+		AICar ai = RaceAgainstRun( 99f, run =>
+		{
+			run.AddEvent( new RunEvent( RunEvent.EventType.Land, 0.3f, 0, 0.5f, "" ) { pos = new Vector3( 3f, 0f, 0f ) } );
+			run.AddEvent( new RunEvent( RunEvent.EventType.Scrape, 0.5f, 0, 0f, "" ) { pos = new Vector3( 5f, 0f, 0f ) } );
+		} );
+		Assert.False( ai.GetComponent<CarAttachments>().recordingIcon.activeSelf );
+		ToInPlay();
+		Steps( 40 );
+		Vector3[] shadow = ai.GetComponentInChildren<LineRenderer>().positions;
+		Assert.Equal( ai.transform.position.x - 1f, shadow[ 0 ].x, 3 );
+		Assert.Equal( ai.transform.position.x + 1f, shadow[ 4 ].x, 3 );
+		ParticleSystem[] effects = Object.FindObjectsOfType<ParticleSystem>();
+		Assert.Contains( effects, p => p.transform.parent.name == "Dust(Clone)" && p.transform.position == new Vector3( 3f, 0f, 0f ) && p.emissionRate == 260f );
+		Assert.Contains( effects, p => p.transform.parent.name == "Sparks(Clone)" && p.transform.position == new Vector3( 5f, 0f, 0f ) );
 	}
 }

@@ -7,14 +7,14 @@ using Xunit;
 
 public class RunTests : Level
 {
-	// A run whose car moves 10 units a second, sampled every 0.5 s, crossing the line at crossTime.
+	// A run whose car moves 10 units a second, sampled every 0.5 s, its shadow a unit either side, crossing the line at crossTime.
 	public static RunAsset MakeRun( string levelName, string carName, float crossTime, int items = 12 )
 	{
 		RunAsset run = ScriptableObject.CreateInstance<RunAsset>();
 		run.Init( carName, levelName );
 		for( int i = 0; i < items; i++ )
 		{
-			run.AddItem( new RunItem { time = i * 0.5f, position = new Vector3( i * 5f, 1f, 0f ), rotation = Quaternion.identity, wheel0_rotation = Quaternion.identity, wheel1_rotation = Quaternion.identity } );
+			run.AddItem( new RunItem { time = i * 0.5f, position = new Vector3( i * 5f, 1f, 0f ), rotation = Quaternion.identity, wheel0_rotation = Quaternion.identity, wheel1_rotation = Quaternion.identity, shadowPos0 = new Vector3( i * 5f - 1f, 0f, 0f ), shadowPos4 = new Vector3( i * 5f + 1f, 0f, 0f ) } );
 		}
 		run.AddEvent( new RunEvent( RunEvent.EventType.CrossedLine, crossTime, 0, 0f, "" ) );
 		AssetDatabase.CreateAsset( run, "Assets/Runs/Uncrunched/" + run.GetFileName() );

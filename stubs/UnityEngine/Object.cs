@@ -81,6 +81,11 @@ namespace UnityEngine
 		{
 			return EngineHost.LiveComponents().FirstOrDefault( c => type.IsInstanceOfType( c ) );
 		}
+
+		public static T[] FindObjectsOfType<T>() where T : Object
+		{
+			return EngineHost.LiveComponents().OfType<T>().ToArray();
+		}
 	}
 
 	public class GameObject : Object
