@@ -26,7 +26,7 @@ public static class Program
 				lastState = car.state;
 				Console.WriteLine( "step " + step + ": " + car.name + " " + car.state + " at " + car.transform.position );
 			}
-			string places = string.Join( ", ", GenericCollection<BaseCar>.GetList().Where( c => c.GetComponentInChildren<PositionMarker>().gameObject.activeSelf ).Select( c => ( c.isPlayer ? "player" : "AI " + c.name ) + " " + Place( c ) ) );
+			string places = string.Join( ", ", GenericCollection<BaseCar>.GetList().Where( c => c.GetComponentInChildren<PositionMarker>( true ).gameObject.activeSelf ).Select( c => ( c.isPlayer ? "player" : "AI " + c.name ) + " " + Place( c ) ) );
 			if( places != lastPlaces && places != "" )
 			{
 				lastPlaces = places;
@@ -42,7 +42,7 @@ public static class Program
 
 	static int Place( BaseCar car )
 	{
-		return (int)typeof( PositionMarker ).GetField( "currentPlace", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic ).GetValue( car.GetComponentInChildren<PositionMarker>() );
+		return (int)typeof( PositionMarker ).GetField( "currentPlace", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic ).GetValue( car.GetComponentInChildren<PositionMarker>( true ) );
 	}
 
 	public static int Main()

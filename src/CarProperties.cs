@@ -33,11 +33,6 @@ public class CarProperties : ScriptableObject
 	public float AI_airStuntProbability;
 	public List<CarPropertiesStat> stats;
 
-	public static CarProperties GetAsset()
-	{
-		return Resources.Load("CarProperties") as CarProperties;
-	}
-
 	public float GetStat(string statName, int upgradeLevel)
 	{
 		foreach(CarPropertiesStat stat in stats)

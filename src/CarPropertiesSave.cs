@@ -8,11 +8,6 @@ public class CarPropertiesSaveItem
 
 public class CarPropertiesSave : ScriptableObject
 {
-	public static CarPropertiesSave GetAsset()
-	{
-		return Resources.Load("CarPropertiesSave") as CarPropertiesSave;
-	}
-
 	public static CarPropertiesSaveItem GetSaveItemByIndex(int carIndex)
 	{
 		CarPropertiesSaveItem item = new CarPropertiesSaveItem();

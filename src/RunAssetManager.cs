@@ -328,6 +328,9 @@ public class RunAssetManager : ScriptableObject, IDataChanged
 				item.maxLevelTime = l.maxLevelTime;
 			}
 		}
+#if UNITY_EDITOR
+		UnityEditor.EditorUtility.SetDirty(LevelListAsset.GetAsset());
+#endif
 	}
 	
 	public void DataChanged()

@@ -26,7 +26,7 @@ public class AITests : Level
 		Steps( 2 );
 		Assert.Equal( BaseCar.State.CrossedLine, ai.state );
 		Assert.Equal( 10f * Get<float>( ai, "runTime" ), ai.transform.position.x, 2 );
-		PositionMarker marker = ai.GetComponentInChildren<PositionMarker>();
+		PositionMarker marker = ai.GetComponentInChildren<PositionMarker>( true );
 		Assert.Equal( ai.transform.position + new Vector3( 0f, 3f, 0f ), marker.transform.position );
 		StepUntil( () => Car.transform.position.x > ai.transform.position.x + 5f );
 		Assert.Equal( 0, Get<int>( marker, "currentPlace" ) );
@@ -45,7 +45,7 @@ public class AITests : Level
 		Car.transform.position = ai.transform.position + new Vector3( 3f, 0f, 0f );
 		EngineHost.Step();
 		Assert.Equal( 0, Car.currentPlace );
-		Assert.Equal( 1, Get<int>( ai.GetComponentInChildren<PositionMarker>(), "currentPlace" ) );
+		Assert.Equal( 1, Get<int>( ai.GetComponentInChildren<PositionMarker>( true ), "currentPlace" ) );
 	}
 
 	[Fact]

@@ -20,7 +20,7 @@ public class RaceTests : Level
 		Assert.Equal( BaseCar.State.CrossedLine, Car.state );
 		StepUntil( () => Car.state == BaseCar.State.Finished, 4 );
 		Assert.Matches( @"^0:0\d\.\d$", HUDControllerScript.Script.levelTimerText.text );
-		Assert.False( Car.GetComponentInChildren<PositionMarker>().gameObject.activeSelf );
+		Assert.False( Car.GetComponentInChildren<PositionMarker>( true ).gameObject.activeSelf );
 	}
 
 	[Fact]
@@ -167,5 +167,19 @@ public class RaceTests : Level
 		Input.acceleration = new Vector3( 0.5f, 0f, 0f );
 		Steps( 5 );
 		Assert.True( Car.rigidBody.angularVelocity < -10f );
+	}
+
+	[Fact]
+	public void ACarFallingFasterThanAWheelsRadiusAStepLandsOnTheGround()
+	{
+		foreach( float height in new[] { 60.3f, 60.6f, 60.9f } )
+		{
+			Reload();
+			ToInPlay();
+			Car.transform.position = new Vector3( 10f, height, 0f );
+			Steps( 250 );
+			Assert.Equal( 1f, Car.transform.position.y, 2 );
+			Assert.True( Car.IsAnyWheelTouchingFloor() );
+		}
 	}
 }

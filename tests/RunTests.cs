@@ -92,6 +92,7 @@ public class RunTests : Level
 		Assert.Equal( 70f + 2f * 70f / 60f + 2f, levels[ 0 ].maxLevelTime, 3 );
 		Assert.Equal( 85f, levels[ 1 ].minLevelTime, 3 );
 		Assert.Equal( 1f, levels[ 1 ].levelDifficulty, 3 );
+		Assert.True( EditorUtility.IsDirty( LevelListAsset.GetAsset() ) );
 		InspectorButtons.Press( manager, "ClearAssetList" );
 		Assert.Empty( manager.GetRunsByLevel( "Hills" ) );
 	}

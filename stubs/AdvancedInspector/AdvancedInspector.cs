@@ -28,12 +28,10 @@ namespace AdvancedInspector
 
 	public class HelpItem
 	{
-		public HelpType type;
 		public string message;
 
 		public HelpItem( HelpType type, string message )
 		{
-			this.type = type;
 			this.message = message;
 		}
 	}

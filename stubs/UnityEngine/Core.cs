@@ -40,7 +40,6 @@ namespace UnityEngine
 		internal static readonly Dictionary<string, int> ints = new Dictionary<string, int>();
 
 		public static int GetInt( string key, int defaultValue = 0 ) { return ints.TryGetValue( key, out int v ) ? v : defaultValue; }
-		public static void SetInt( string key, int value ) { ints[ key ] = value; }
 	}
 
 	public static class Resources

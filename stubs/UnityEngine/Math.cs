@@ -48,7 +48,6 @@ namespace UnityEngine
 		public static Vector3 Lerp( Vector3 a, Vector3 b, float t ) { t = Mathf.Clamp01( t ); return a + ( b - a ) * t; }
 		public static Vector3 operator +( Vector3 a, Vector3 b ) { return new Vector3( a.x + b.x, a.y + b.y, a.z + b.z ); }
 		public static Vector3 operator -( Vector3 a, Vector3 b ) { return new Vector3( a.x - b.x, a.y - b.y, a.z - b.z ); }
-		public static Vector3 operator -( Vector3 a ) { return new Vector3( -a.x, -a.y, -a.z ); }
 		public static Vector3 operator *( Vector3 a, float d ) { return new Vector3( a.x * d, a.y * d, a.z * d ); }
 		public static Vector3 operator *( float d, Vector3 a ) { return a * d; }
 		public static bool operator ==( Vector3 a, Vector3 b ) { return ( a - b ).magnitude < 1e-5f; }
@@ -111,12 +110,9 @@ namespace UnityEngine
 	[Serializable]
 	public struct Color
 	{
-		public float r;
-		public float g;
-		public float b;
 		public float a;
 
-		public Color( float r, float g, float b, float a = 1f ) { this.r = r; this.g = g; this.b = b; this.a = a; }
+		public Color( float r, float g, float b, float a = 1f ) { this.a = a; }
 
 		public static Color white { get { return new Color( 1f, 1f, 1f ); } }
 		public static Color red { get { return new Color( 1f, 0f, 0f ); } }
@@ -125,12 +121,10 @@ namespace UnityEngine
 	[Serializable]
 	public struct Rect
 	{
-		public float x;
-		public float y;
 		public float width;
 		public float height;
 
-		public Rect( float x, float y, float width, float height ) { this.x = x; this.y = y; this.width = width; this.height = height; }
+		public Rect( float x, float y, float width, float height ) { this.width = width; this.height = height; }
 	}
 
 	[Serializable]

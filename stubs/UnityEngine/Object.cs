@@ -97,7 +97,6 @@ namespace UnityEngine
 		public string tag = "Untagged";
 
 		public Transform transform { get; private set; }
-		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return active; } }
 		public bool activeInHierarchy { get { return active && ( transform.parent == null || transform.parent.gameObject.activeInHierarchy ); } }
 
@@ -148,15 +147,19 @@ namespace UnityEngine
 			return components.OfType<T>().ToArray();
 		}
 
-		// Inactive children are searched too, whatever includeInactive says.
 		public T GetComponentInChildren<T>( bool includeInactive = false )
 		{
-			return GetComponentsInChildren<T>().FirstOrDefault();
+			return GetComponentsInChildren<T>( includeInactive ).FirstOrDefault();
 		}
 
+		// Without includeInactive, objects that are not active in the hierarchy are left out.
 		public T[] GetComponentsInChildren<T>( bool includeInactive = false )
 		{
-			return GetComponents<T>().Concat( transform.children.SelectMany( c => c.gameObject.GetComponentsInChildren<T>() ) ).ToArray();
+			if( !includeInactive && !activeInHierarchy )
+			{
+				return new T[ 0 ];
+			}
+			return GetComponents<T>().Concat( transform.children.SelectMany( c => c.gameObject.GetComponentsInChildren<T>( includeInactive ) ) ).ToArray();
 		}
 
 		public T GetComponentInParent<T>()
@@ -189,13 +192,12 @@ namespace UnityEngine
 		public GameObject gameObject { get; internal set; }
 		public Transform transform { get { return gameObject.transform; } }
 		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
-		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 
 		public bool CompareTag( string t ) { return gameObject.CompareTag( t ); }
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
 		public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
-		public T GetComponentInChildren<T>( bool includeInactive = false ) { return gameObject.GetComponentInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>( bool includeInactive = false ) { return gameObject.GetComponentsInChildren<T>(); }
+		public T GetComponentInChildren<T>( bool includeInactive = false ) { return gameObject.GetComponentInChildren<T>( includeInactive ); }
+		public T[] GetComponentsInChildren<T>( bool includeInactive = false ) { return gameObject.GetComponentsInChildren<T>( includeInactive ); }
 		public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
 	}
 

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's 2D physics, not the engine itself: bodies fall, take forces and drag, and their circles rest on edge colliders. No joints (a body under another body moves with it), no friction, no body-against-body contacts.
+// Stand-in for the Unity engine's 2D physics, not the engine itself: bodies fall, take forces and drag, and their circles rest on edge colliders, not through them if continuous. No joints (a body under another body moves with it), no friction, no body-against-body contacts.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -141,15 +141,12 @@ namespace UnityEngine
 	public struct ContactPoint2D
 	{
 		public Vector2 point;
-		public Vector2 normal;
 	}
 
 	public class Collision2D
 	{
-		public Collider2D collider;
 		public Vector2 relativeVelocity;
 		public ContactPoint2D[] contacts;
-		public GameObject gameObject { get { return collider.gameObject; } }
 	}
 
 	public struct RaycastHit2D
@@ -183,27 +180,32 @@ namespace UnityEngine
 		public static RaycastHit2D Raycast( Vector2 origin, Vector2 direction, float distance, int layerMask )
 		{
 			RaycastHit2D best = new RaycastHit2D { distance = float.MaxValue };
-			Vector2 d = direction.normalized;
 			foreach( EdgeCollider2D edge in Edges( layerMask, queriesHitTriggers ) )
 			{
-				foreach( var s in edge.Segments() )
-				{
-					Vector2 e = s.b - s.a;
-					float denom = Cross( d, e );
-					if( Mathf.Abs( denom ) < 1e-6f )
-					{
-						continue;
-					}
-					float t = Cross( s.a - origin, e ) / denom;
-					float u = Cross( s.a - origin, d ) / denom;
-					if( t >= 0f && t <= distance && u >= 0f && u <= 1f && t < best.distance )
-					{
-						Vector2 n = new Vector2( -e.y, e.x ).normalized;
-						best = new RaycastHit2D { collider = edge, point = origin + d * t, normal = Vector2.Dot( n, d ) > 0f ? -n : n, distance = t };
-					}
-				}
+				Cast( edge, origin, direction.normalized, distance, ref best );
 			}
 			return best.collider != null ? best : new RaycastHit2D();
+		}
+
+		// Keeps in best the nearest crossing of the edge, its normal facing the ray.
+		static void Cast( EdgeCollider2D edge, Vector2 origin, Vector2 d, float distance, ref RaycastHit2D best )
+		{
+			foreach( var s in edge.Segments() )
+			{
+				Vector2 e = s.b - s.a;
+				float denom = Cross( d, e );
+				if( Mathf.Abs( denom ) < 1e-6f )
+				{
+					continue;
+				}
+				float t = Cross( s.a - origin, e ) / denom;
+				float u = Cross( s.a - origin, d ) / denom;
+				if( t >= 0f && t <= distance && u >= 0f && u <= 1f && t < best.distance )
+				{
+					Vector2 n = new Vector2( -e.y, e.x ).normalized;
+					best = new RaycastHit2D { collider = edge, point = origin + d * t, normal = Vector2.Dot( n, d ) > 0f ? -n : n, distance = t };
+				}
+			}
 		}
 
 		public static Collider2D OverlapCircle( Vector2 point, float radius, int layerMask )
@@ -226,6 +228,17 @@ namespace UnityEngine
 					foreach( EdgeCollider2D edge in Edges( ~0, true ) )
 					{
 						Vector2 centre = circle.transform.TransformPoint( circle.offset );
+						// Continuous: a centre that went through the edge in this step goes back to the side it came from.
+						RaycastHit2D crossed = new RaycastHit2D { distance = float.MaxValue };
+						if( rb.collisionDetectionMode == CollisionDetectionMode2D.Continuous && !edge.isTrigger )
+						{
+							Cast( edge, centre - rb.velocity * dt, rb.velocity.normalized, rb.velocity.magnitude * dt, ref crossed );
+						}
+						if( crossed.collider != null )
+						{
+							rb.position += crossed.point + crossed.normal * contactSkin - centre;
+							centre = crossed.point + crossed.normal * contactSkin;
+						}
 						Vector2 q = edge.ClosestPoint( centre );
 						float d = ( centre - q ).magnitude;
 						Vector2 n = d > 1e-6f ? ( centre - q ) / d : Vector2.up;
@@ -248,12 +261,12 @@ namespace UnityEngine
 							}
 							else
 							{
-								circle.gameObject.SendMessage( "OnCollisionEnter2D", new Collision2D { collider = edge, relativeVelocity = before, contacts = new[] { new ContactPoint2D { point = q, normal = n } } } );
+								circle.gameObject.SendMessage( "OnCollisionEnter2D", new Collision2D { relativeVelocity = before, contacts = new[] { new ContactPoint2D { point = q } } } );
 							}
 						}
 						else if( !touches && circle.touching.Remove( edge ) && !edge.isTrigger )
 						{
-							circle.gameObject.SendMessage( "OnCollisionExit2D", new Collision2D { collider = edge, relativeVelocity = rb.velocity, contacts = new ContactPoint2D[ 0 ] } );
+							circle.gameObject.SendMessage( "OnCollisionExit2D", new Collision2D { relativeVelocity = rb.velocity, contacts = new ContactPoint2D[ 0 ] } );
 						}
 					}
 				}

@@ -30,7 +30,6 @@ namespace UnityEngine.UI
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
 
 		public virtual void CalculateLayoutInputHorizontal() { }
-		public virtual void CalculateLayoutInputVertical() { }
 	}
 
 	public class GridLayoutGroup : LayoutGroup
@@ -46,7 +45,6 @@ namespace UnityEngine.UI
 			foreach( LayoutGroup group in layoutRoot.GetComponents<LayoutGroup>() )
 			{
 				group.CalculateLayoutInputHorizontal();
-				group.CalculateLayoutInputVertical();
 			}
 		}
 	}
