@@ -32,8 +32,8 @@ public class AutoGridLayout : GridLayoutGroup
             }
 
             // Dividing by a float keeps the fraction, so CeilToInt rounds up: 7 children in 3
-            // columns give 3 rows; with no children rows is 0.
-            row = Mathf.CeilToInt(transform.childCount / col);
+            // columns give 3 rows; with no children there is still 1 row.
+            row = Mathf.Max(1, Mathf.CeilToInt(transform.childCount / col));
         }
         else
         {
@@ -44,11 +44,10 @@ public class AutoGridLayout : GridLayoutGroup
                 row = 1;
             }
 
-            col = Mathf.CeilToInt(transform.childCount / row);
+            col = Mathf.Max(1, Mathf.CeilToInt(transform.childCount / row));
         }
 
-        // Space left for cells after gaps and padding; with 0 rows or columns the division below
-        // yields infinity or NaN.
+        // Space left for cells after gaps and padding.
         var cellY = rectTransform.rect.height - (row - 1) * spacing.y - (padding.top + padding.bottom);
         var cellX = rectTransform.rect.width - (col - 1) * spacing.x - (padding.right + padding.left);
 

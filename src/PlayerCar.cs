@@ -1302,7 +1302,7 @@ public class PlayerCar : BaseCar
 		// rotForce is in degrees per second and becomes radians for this step.
 		float rotData = rotForce * Mathf.Deg2Rad * dotLerp * Time.deltaTime;
 		
-		float finalRotData = 0.0f;
+		float finalRotData = forAngle;
 		
 		if( carAngle < forAngle ) {
 			
@@ -1314,7 +1314,7 @@ public class PlayerCar : BaseCar
 			
 			if ( !SameSign( dotScale2, dotScale3 ) ) {
 			
-				finalRotData = 0.0f;
+				finalRotData = forAngle;
 			
 			}
 			
@@ -1330,7 +1330,7 @@ public class PlayerCar : BaseCar
 			
 			if ( !SameSign( dotScale2, dotScale3 ) ) {
 			
-				finalRotData = 0.0f;
+				finalRotData = forAngle;
 			
 			}
 			

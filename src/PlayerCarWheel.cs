@@ -19,6 +19,8 @@ public class PlayerCarWheel : MonoBehaviour
 	private PlayerCar playerCarScr;
 
 	private bool useRaycast;
+	// Colliders touched now, so rolling from one onto the next keeps the wheel on the floor.
+	private int floorContacts;
 
 	private float onFloorTimer;
 	private Vector2 hitNormal = new Vector2(1f, 0f);
@@ -128,6 +130,7 @@ public class PlayerCarWheel : MonoBehaviour
 		{
 			return;
 		}
+		floorContacts++;
 		if(isOnFloor == false)
 		{
 			justLandedOnFloor = true;
@@ -138,6 +141,11 @@ public class PlayerCarWheel : MonoBehaviour
 	public void OnCollisionExit2D(Collision2D collision)
 	{
 		if(useRaycast)
+		{
+			return;
+		}
+		floorContacts--;
+		if(floorContacts > 0)
 		{
 			return;
 		}

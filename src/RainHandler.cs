@@ -32,6 +32,9 @@ public class RainHandler : MonoBehaviour
 	private void Init()
 	{
 		c = (Camera)Object.FindObjectOfType(typeof(Camera));
+		// The first drops spawn across the view, so its corners are needed before Update runs.
+		bottomLeft = c.ViewportToWorldPoint(new Vector3(0f, 0f, -c.transform.position.z));
+		topRight = c.ViewportToWorldPoint(new Vector3(1f, 1f, -c.transform.position.z));
 		ps = new ParticleSystem.Particle[maxParticles];
 
 		RainParticles = new RainParticle[maxParticles];

@@ -370,8 +370,8 @@ public class RunAssetManager : ScriptableObject, IDataChanged
 			l.levelID = r.levelID;
 			l.levelName = r.levelName;
 			// Spreads the levels evenly over 0 to 1 in list order. Five levels give 0, 0.25, 0.5,
-			// 0.75 and 1. This needs at least two levels, since with one the divisor is zero.
-			float xVal = (1f/ (analysisLevels.Count - 1)) * i;
+			// 0.75 and 1. A single level sits at 0.
+			float xVal = analysisLevels.Count > 1 ? (1f/ (analysisLevels.Count - 1)) * i : 0f;
 
 			float curveVal = this.difficultyCurve.Evaluate(xVal);
 			l.levelDifficulty = TNUtils.ScaleTo(minDifficulty, maxDifficulty, 0f, 1f, curveVal);

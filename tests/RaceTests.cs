@@ -10,10 +10,16 @@ public class RaceTests : Level
 	[Fact]
 	public void UpDrivesTheCarFromTheLightsToFinished()
 	{
+		GameObject patch = new GameObject( "Patch" );
+		patch.layer = LayerMask.NameToLayer( "Terrain" );
+		patch.AddComponent<EdgeCollider2D>().points = new[] { new Vector2( 5f, 0f ), new Vector2( 15f, 0f ) };
 		Input.SetKey( KeyCode.UpArrow, true );
 		Steps( 30 );
 		Assert.Equal( BaseCar.State.WaitingToStart, Car.state );
 		Assert.Equal( 0f, Car.transform.position.x, 2 );
+		// Leaving the patch onto the road that it lies on keeps both wheels on the floor.
+		StepUntil( () => Car.transform.position.x > 20f );
+		Assert.True( Get<PlayerCarWheel>( Car, "wheelBack" ).IsOnFloor() && Get<PlayerCarWheel>( Car, "wheelFront" ).IsOnFloor() );
 		StepUntil( () => Car.state == BaseCar.State.CrossedLine );
 		Assert.True( Car.transform.position.x >= 120f );
 		Steps( 98 );
@@ -103,6 +109,11 @@ public class RaceTests : Level
 		Input.SetKey( KeyCode.LeftArrow, true );
 		Steps( 20 );
 		Assert.InRange( Car.rigidBody.rotation, 5f, 31f );
+		// On flat ground the target is the wheelie angle; a step past the turn's bound ends on it.
+		float target = Car.carProperties.rearWheelieAngle;
+		Car.rigidBody.rotation = target - 91f;
+		EngineHost.Step();
+		Assert.InRange( Car.rigidBody.rotation, target - 3f, target + 3f );
 	}
 
 	[Fact]
