@@ -40,7 +40,7 @@ public class AtomicRallyLevelController : MonoBehaviour
 		
 		GameObject prefab = carPrefabs[ GameVars.playerCarIndex ];
 		
-		GameObject go = (GameObject)Instantiate( prefab, startPoint.position, startPoint.rotation );
+		GameObject go = Instantiate( prefab, startPoint.position, startPoint.rotation );
 		
 		// The name is the car's id in recorded runs.
 		go.name = prefab.name;
@@ -89,7 +89,7 @@ public class AtomicRallyLevelController : MonoBehaviour
 				continue;
 			}
 			
-			GameObject go = (GameObject)Instantiate( prefab, startPoint.position, startPoint.rotation );
+			GameObject go = Instantiate( prefab, startPoint.position, startPoint.rotation );
 			
 			go.name = prefab.name;
 			

@@ -159,7 +159,7 @@ public class PlayerCar : BaseCar
 		rigidBody.angularDrag = carProperties.angularDrag;
 		rigidBody.drag = carProperties.linearDrag;
 		
-		((Collider2D)shapeCollider).density = carProperties.bodyDensity;
+		shapeCollider.density = carProperties.bodyDensity;
 		
 		// With auto mass on, the body's mass comes from the collider density set just above.
 		rigidBody.useAutoMass = false;
@@ -275,7 +275,7 @@ public class PlayerCar : BaseCar
 		
 		InitCollidedWithScenery();
 		
-		GameObject go = (GameObject)Instantiate( GlobalDataAsset.GetAsset().prefabHolder.carAudioPrefab );
+		GameObject go = Instantiate( GlobalDataAsset.GetAsset().prefabHolder.carAudioPrefab );
 		
 		soundHolder = go.GetComponent<CarSoundHolder>();
 		
@@ -939,25 +939,25 @@ public class PlayerCar : BaseCar
 				Vector2 dirBrake = Vector2.zero;
 				
 				if( downU ) {
-					dir = new Vector2 ( (float)(accel*Mathf.Cos(forAngle)),
-						               (float)(accel*Mathf.Sin(forAngle)));
+					dir = new Vector2 ( accel*Mathf.Cos(forAngle),
+						               accel*Mathf.Sin(forAngle));
 				}
 				
 				// Down is checked after Up, so holding both gives reverse and brake force.
 				if( downD ) {
-					dir = new Vector2 ( (float)(-accel*Mathf.Cos(forAngle)),
-						               (float)(-accel*Mathf.Sin(forAngle)));
+					dir = new Vector2 ( -accel*Mathf.Cos(forAngle),
+						               -accel*Mathf.Sin(forAngle));
 				}
 				
 				
 				if( downU ) {
-					dirBrake = new Vector2 ( (float)(brake*Mathf.Cos(forAngle)),
-											(float)(brake*Mathf.Sin(forAngle)));
+					dirBrake = new Vector2 ( brake*Mathf.Cos(forAngle),
+											brake*Mathf.Sin(forAngle));
 				}
 				
 				if( downD ) {
-					dirBrake = new Vector2 ( (float)(-brake*Mathf.Cos(forAngle)),
-					                       (float)(-brake*Mathf.Sin(forAngle)));
+					dirBrake = new Vector2 ( -brake*Mathf.Cos(forAngle),
+					                       -brake*Mathf.Sin(forAngle));
 				}
 				
 				
@@ -1368,7 +1368,7 @@ public class PlayerCar : BaseCar
 	RaycastHit2D RaycastBelow()
 	{
 		
-		Vector2 raycastDirection = (Vector2)transform.position;
+		Vector2 raycastDirection = transform.position;
 		Vector2 onCircle = new Vector2(0.0f, -1.0f);
 		float maxDistance = 50.0f;
 		
@@ -1448,7 +1448,7 @@ public class PlayerCar : BaseCar
 		 
 		GameObject prefab = GlobalDataAsset.GetAsset().prefabHolder.carBoostPrefab;
 		
-		GameObject go = (GameObject)Instantiate( prefab, pos, Quaternion.identity );
+		GameObject go = Instantiate( prefab, pos, Quaternion.identity );
 		
 		go.transform.SetParent( carAttachments.exhaustPos );
 		
@@ -1465,7 +1465,7 @@ public class PlayerCar : BaseCar
 		
 		GameObject prefab = TNRandom.RandTInList<GameObject>( GlobalDataAsset.GetAsset().prefabHolder.sparksPrefabs );
 		
-		GameObject go = (GameObject)Instantiate( prefab, pos, Quaternion.identity );
+		GameObject go = Instantiate( prefab, pos, Quaternion.identity );
 		
 		AddRunEvent( RunEvent.EventType.Scrape, go.transform.position );
 		

@@ -246,7 +246,7 @@ public class PlayerCarWheel : MonoBehaviour
 		// The prefab depends on the zone, so currentZoneIndex must be a valid index into
 		// wheelLandedPrefabs.
 		GameObject go = GlobalDataAsset.GetAsset().prefabHolder.wheelLandedPrefabs[GameVars.currentZoneIndex];
-		GameObject inst = (GameObject)Instantiate(go, pos, Quaternion.identity);
+		GameObject inst = Instantiate(go, pos, Quaternion.identity);
 		
 		ParticleSystem ps = inst.GetComponentInChildren<ParticleSystem>();
 		ParticleSystem.EmissionModule em = ps.emission;

@@ -82,7 +82,7 @@ public class RainHandler : MonoBehaviour
 			p.UpdateParticle(dt, updateCounter);
 			ps[i].position = p.pos;
 			
-			Color c = (Color)ps[i].startColor;
+			Color c = ps[i].startColor;
 			c.a = p.alpha;
 			ps[i].startColor = c;
 		}
