@@ -740,7 +740,6 @@ public class PlayerCar : BaseCar
 		}
 		
 		bool aiJumping = false;
-		bool isAnyWheelTouchingFloor = false;
 		
 		if( SKUHelper.IsPC() ) {
 			
@@ -893,9 +892,7 @@ public class PlayerCar : BaseCar
 			
 			rigidBody.velocity = newVelocity;
 			
-			isAnyWheelTouchingFloor = stuntController.Update( Time.deltaTime );
-			
-			isAnyWheelTouchingFloor = true;
+			stuntController.Update( Time.deltaTime );
 			
 		}
 		else if( state == State.InPlay ) {
@@ -1125,7 +1122,7 @@ public class PlayerCar : BaseCar
 			
 			Checkpoint.StaticUpdate( transform.position.x );
 			
-			isAnyWheelTouchingFloor = stuntController.Update( Time.deltaTime );
+			stuntController.Update( Time.deltaTime );
 			
 			raceTime += Time.deltaTime;
 			
@@ -1951,10 +1948,6 @@ public class PlayerCar : BaseCar
 			else {
 				
 				//match rotation with floor angle...
-				float rot = rigidBody.rotation;
-				int c = (int)rot;
-				rot %= 360.0f;	
-				
 				//angles!
 				float carAngle = (rigidBody.rotation * Mathf.Deg2Rad);
 				

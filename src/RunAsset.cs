@@ -60,7 +60,6 @@ public class RunAsset : ScriptableObject
 		clone.levelName = this.levelName;
 		clone.fileName = this.fileName;
 		clone.dateTime = this.dateTime;
-		clone.items = null;
 		clone.crunchedItems = new List<RunItem_Crunched>();
 		
 		clone.items = new List<RunItem>();
@@ -243,7 +242,6 @@ public class RunAsset : ScriptableObject
 			{
 				if(time < itemsToUse[i + 1].time )
 				{
-					float diff = time - itemsToUse[i].time;
 					// With samples at 1.0 and 1.5 and a time of 1.2, the fraction is 0.4.
 					float lerpValue = TNUtils.ScaleTo(0f, 1f, itemsToUse[i].time, itemsToUse[i + 1].time, time);
 					
@@ -267,7 +265,6 @@ public class RunAsset : ScriptableObject
 			{
 				if(time < itemsToUse[i + 1].time )
 				{
-					float diff = time - itemsToUse[i].time;
 					float lerpValue = TNUtils.ScaleTo(0f, 1f, itemsToUse[i].time, itemsToUse[i + 1].time, time);
 					
 					RunItem item = new RunItem();
