@@ -1285,11 +1285,11 @@ public class PlayerCar : BaseCar
 									  new Vector2( Mathf.Cos( carAngle ), Mathf.Sin( carAngle ) ) );
 									 
 		// This is the gap between car and target in degrees, from 0 to 180.
-		float dot = (Mathf.Rad2Deg*Mathf.Acos( dotScale ));
+		float gapAngle = (Mathf.Rad2Deg*Mathf.Acos( dotScale ));
 		
 		// The turn rate scales with the gap up to the wheelie angle. With a 30 degree wheelie
 		// angle, a 15 degree gap gives half rate, and 30 or more gives full rate.
-		float dotLerp = TNUtils.ScaleToPreLimit( 0.0f, 1.0f, 0.0f, angle, dot );
+		float dotLerp = TNUtils.ScaleToPreLimit( 0.0f, 1.0f, 0.0f, angle, gapAngle );
 		
 		//rotate in the direction...
 		
@@ -1365,8 +1365,8 @@ public class PlayerCar : BaseCar
 	RaycastHit2D RaycastBelow()
 	{
 		
-		Vector2 raycastDirection = transform.position;
-		Vector2 onCircle = new Vector2(0.0f, -1.0f);
+		Vector2 raycastOrigin = transform.position;
+		Vector2 raycastDirection = new Vector2(0.0f, -1.0f);
 		float maxDistance = 50.0f;
 		
 		int layerMask = 1 << LayerMask.NameToLayer( "Terrain" );
@@ -1375,7 +1375,7 @@ public class PlayerCar : BaseCar
 		Physics2D.queriesHitTriggers = false;
 		
 		// Straight down from the car's pivot, at most 50 units, Terrain layer only.
-		RaycastHit2D hit = Physics2D.Raycast( raycastDirection, onCircle, maxDistance, layerMask );
+		RaycastHit2D hit = Physics2D.Raycast( raycastOrigin, raycastDirection, maxDistance, layerMask );
 		
 		return hit;
 		
@@ -1518,9 +1518,9 @@ public class PlayerCar : BaseCar
 			// upside down.
 			float rot = Mathf.Deg2Rad * (rigidBody.rotation - 90.0f);
 			
-			Vector2 carUp = new Vector2( Mathf.Cos( rot ), Mathf.Sin( rot ) );
+			Vector2 carDown = new Vector2( Mathf.Cos( rot ), Mathf.Sin( rot ) );
 			
-			float dotUp = Vector2.Dot( up, carUp );
+			float dotUp = Vector2.Dot( up, carDown );
 			
 			if( dotUp > 0.3f ) {
 				
@@ -1952,11 +1952,11 @@ public class PlayerCar : BaseCar
 				float carAngle = (rigidBody.rotation * Mathf.Deg2Rad);
 				
 				//get dot and flip back if needed...
-				Vector2 carUp = new Vector2( Mathf.Cos( carAngle ), Mathf.Sin( carAngle ) );
+				Vector2 carForward = new Vector2( Mathf.Cos( carAngle ), Mathf.Sin( carAngle ) );
 				
 				Vector2 dir = Vector2.up;
 				
-				float dot = Vector2.Dot( carUp, dir );
+				float dot = Vector2.Dot( carForward, dir );
 				
 				if( dot < 0.0f ) {
 					downL = true;

@@ -189,17 +189,16 @@ public class PlayerCarWheel : MonoBehaviour
 	{
 		if(justLandedOnFloor)
 		{
-			// This is the full speed, not only the vertical part.
-			float yvel = rb.velocity.magnitude;
+			float speed = rb.velocity.magnitude;
 			
-			float yveloMapMin = 5f;
-			float yveloMapMax = 15f;
+			float speedMapMin = 5f;
+			float speedMapMax = 15f;
 			RaycastHit2D rcResult = DoRaycast(new Vector2(transform.position.x, transform.position.y));
 			// Dust and the Land event only happen if terrain lies within 2 units straight below.
 			if(rcResult.collider != null)
 			{
 				// Maps speeds from 5 to 15 onto 0 to 1, so a speed of 10 gives 0.5.
-				float scaleAmount = TNUtils.ScaleTo(0f, 1f, yveloMapMin, yveloMapMax, yvel);
+				float scaleAmount = TNUtils.ScaleTo(0f, 1f, speedMapMin, speedMapMax, speed);
 				
 				GenerateLandedParticle(rcResult.point, scaleAmount);
 								

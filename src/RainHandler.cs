@@ -61,11 +61,11 @@ public class RainHandler : MonoBehaviour
 			return;
 		}
 		// Using the negated camera z makes the viewport corners land on the z = 0 plane.
-		Vector3 ab = new Vector3(0f, 0f, -c.transform.position.z);
-		Vector3 cd = new Vector3(1f, 1f, -c.transform.position.z);
+		Vector3 viewportBottomLeft = new Vector3(0f, 0f, -c.transform.position.z);
+		Vector3 viewportTopRight = new Vector3(1f, 1f, -c.transform.position.z);
 		
-		bottomLeft = c.ViewportToWorldPoint(ab);
-		topRight = c.ViewportToWorldPoint(cd);
+		bottomLeft = c.ViewportToWorldPoint(viewportBottomLeft);
+		topRight = c.ViewportToWorldPoint(viewportTopRight);
 		
 		float dt = Time.deltaTime;
 		int numParticlesAlive = particleSystem.GetParticles(ps);
@@ -82,9 +82,9 @@ public class RainHandler : MonoBehaviour
 			p.UpdateParticle(dt, updateCounter);
 			ps[i].position = p.pos;
 			
-			Color c = ps[i].startColor;
-			c.a = p.alpha;
-			ps[i].startColor = c;
+			Color color = ps[i].startColor;
+			color.a = p.alpha;
+			ps[i].startColor = color;
 		}
 		particleSystem.SetParticles(ps, numParticlesAlive);
 		
@@ -125,10 +125,10 @@ public class RainParticle
 		this.pos.x = TNRandom.RandBetweenFloat(rainHandler.bottomLeft.x, rainHandler.topRight.x);
 
 		// Spawns between 5 units above the top edge and 5 units above the bottom edge.
-		float a = rainHandler.topRight.y + 5;
-		float b = rainHandler.bottomLeft.y + 5;
+		float topY = rainHandler.topRight.y + 5;
+		float bottomY = rainHandler.bottomLeft.y + 5;
 
-		this.pos.y = TNRandom.RandBetweenFloat(a, b);
+		this.pos.y = TNRandom.RandBetweenFloat(topY, bottomY);
 		
 		pos.z = 0f;
 		velY = TNRandom.RandBetweenFloat(-2f, -3f);

@@ -259,11 +259,11 @@ public class RunAssetManager : ScriptableObject, IDataChanged
 		List<RunAnalysisLevel> levels = GetAnalysisLevels();
 		List<UnlockItem> items = UnlockSystemDatabase.GetAsset().GetItemsByType(UnlockSystemDatabase.UnlockItemType.Car);
 		LevelListAsset levelList = LevelListAsset.GetAsset();
-		foreach(LevelListAssetItem asg in levelList.GetLevels())
+		foreach(LevelListAssetItem levelItem in levelList.GetLevels())
 		{
 			foreach(RunAnalysisLevel l in levels)
 			{
-				if(l.levelName == asg.levelName)
+				if(l.levelName == levelItem.levelName)
 				{
 					foreach(UnlockItem it in items)
 					{
@@ -279,7 +279,7 @@ public class RunAssetManager : ScriptableObject, IDataChanged
 						if(hasAsset == false)
 						{
 							// One line per level and car pair that has no run.
-							str += asg.levelName + " : " + it.carID;
+							str += levelItem.levelName + " : " + it.carID;
 							str += "\n";
 						}
 					}
@@ -398,28 +398,28 @@ public class RunAssetManager : ScriptableObject, IDataChanged
 	
 	private void DoAnalyseCrunchedRuns()
 	{
-		// a starts high and ends as the per-field result printed under MIN. b starts low and is
-		// printed under MAX.
-		RunItem_Crunched a = new RunItem_Crunched();
-		a.SetHighValues();
+		// lowest starts high and ends as the per-field result printed under MIN. highest starts low
+		// and is printed under MAX.
+		RunItem_Crunched lowest = new RunItem_Crunched();
+		lowest.SetHighValues();
 
-		RunItem_Crunched b = new RunItem_Crunched();
-		b.SetLowValues();
+		RunItem_Crunched highest = new RunItem_Crunched();
+		highest.SetLowValues();
 		
 		foreach(RunAsset r in this.crunchedRunAssets)
 		{
 			foreach(RunItem_Crunched ri in r.crunchedItems)
 			{
-				a.CompareLowerThan(ri);
-				b.CompareHigherThan(ri);
+				lowest.CompareLowerThan(ri);
+				highest.CompareHigherThan(ri);
 			}
 		}
 
 		string result = string.Empty;
 		result += "MIN:\n";
-		result += a.GetStringInfo();
+		result += lowest.GetStringInfo();
 		result += "MAX:\n";
-		result += b.GetStringInfo();
+		result += highest.GetStringInfo();
 		
 		this.crunchedRunAnalysisResult = result;
 	}
